@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace UnionLoader
+{
+    public partial class App : Application
+    {
+    }
+}
