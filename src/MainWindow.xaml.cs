@@ -25,7 +25,7 @@ namespace UnionLoader
     public partial class MainWindow : Window
     {
         private readonly int Version = 717;
-        private readonly string api_address = "http://203.0.113.10:7645/";
+        private readonly string api_address = Properties.Settings.Default.ApiAddress;
 
         List<string> Directories = new List<string>();
         List<UFileInfo> FileHashes = new List<UFileInfo>();

@@ -45,5 +45,14 @@ namespace UnionLoader.Properties {
                 this["LastPath"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:7645/")]
+        public string ApiAddress {
+            get {
+                return ((string)(this["ApiAddress"]));
+            }
+        }
     }
 }
