@@ -340,7 +340,7 @@ namespace UnionLoader
                     i++;
 
                     await App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
-                        new Action(() => SetMineCounter(i, FileHashes.Count)));
+                        new Action(() => SetMainCounter(i, FileHashes.Count)));
                     var path = GetPathInFolder(DownloadFolder, file.FP);
                     if (File.Exists(path))
                     {
@@ -388,7 +388,7 @@ namespace UnionLoader
                 k++;
 
                 await App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
-                    new Action(() => SetMineCounter(k, FileToDownload.Count)));
+                    new Action(() => SetMainCounter(k, FileToDownload.Count)));
 
                 await App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
                     new Action(() => ShowMessage(string.Format(FileLoadingStr, file.FP))));
@@ -477,7 +477,7 @@ namespace UnionLoader
         {
             Loading = false;
             SetPerFileCounter(0, 0);
-            SetMineCounter(0, 0);
+            SetMainCounter(0, 0);
             ShowMessage(SuccStr, MessageState.Success);
             SuccLoadedBlock.Visibility= Visibility.Visible;
         }
@@ -501,7 +501,7 @@ namespace UnionLoader
                 PerFileCounter.Visibility = Visibility.Collapsed;
         }
 
-        private void SetMineCounter(int val, int maxval)
+        private void SetMainCounter(int val, int maxval)
         {
             if (MainCounter.Visibility != Visibility.Visible)
             {
