@@ -72,7 +72,7 @@ namespace UnionLoader
         string ChooseFolderStr => Lang == "RUS" ? "Выберите папку для обновления/загрузки игры" : "Select the folder to update/download the game";
         string ConnErrorStr => Lang == "RUS" ? "Ошибка подключения к серверу загрузки. Пожалуйста, попробуйте позднее" : "Error connecting to the download server. Please try again later.";
         string CheckInPrStr => Lang == "RUS" ? "Выполняется проверка файлов на диске..." : "Checking files on disk...";
-        string CheFileErrorStr => Lang == "RUS" ? "Ошибка проверки файлов. {0}" : "File verification error. {0}";
+        string CheckFileErrorStr => Lang == "RUS" ? "Ошибка проверки файлов. {0}" : "File verification error. {0}";
         string FileLoadingStr => Lang == "RUS" ? "Загрузка файла {0}" : "Downloading file {0}";
         string FileLoadErrorStr => Lang == "RUS" ? "Ошибка загрузки файла {0} {1}" : "Error loading file {0} {1}";
         string OnCloseStr => Lang == "RUS" ? "Загрузка ещё не завершена. Вы уверены что хотите выйти?" : "The download is not complete yet. Are you sure you want to exit?";
@@ -375,7 +375,7 @@ namespace UnionLoader
                 await WriteLogThread($"[ERROR] Error while checking files and directories. Error: {ex.Message}");
 
                 await App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
-                    new Action(() => ShowMessage(string.Format(CheFileErrorStr, ex.Message), MessageState.Error)));
+                    new Action(() => ShowMessage(string.Format(CheckFileErrorStr, ex.Message), MessageState.Error)));
                 return;
             }
 
