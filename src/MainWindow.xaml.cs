@@ -393,8 +393,7 @@ namespace UnionLoader
                 await App.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
                     new Action(() => ShowMessage(string.Format(FileLoadingStr, file.FP))));
 
-                var url = api_address + "UnionFiles/" + file.FP;
-                Uri URL = new Uri(url);
+                Uri URL = new Uri(api_address + "UnionFiles/" + file.FP);
 
                 if (token.IsCancellationRequested)
                 {
