@@ -1,19 +1,9 @@
-using Microsoft.VisualBasic.Devices;
 using Microsoft.Win32;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
-using System.Net.NetworkInformation;
 using System.Windows;
-using System.Windows.Forms;
 using System.Windows.Input;
-using HandyControl;
-using HandyControl.Controls;
-using HandyControl.Themes;
 using System.IO;
-using Microsoft.VisualBasic.ApplicationServices;
-using System.Text.Json;
-using UnionLoader;
 
 namespace UnionLoader
 {

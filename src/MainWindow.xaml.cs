@@ -1,24 +1,18 @@
-using HandyControl.Controls;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Resources;
 using Window = HandyControl.Controls.Window;
 using MessageBox = System.Windows.MessageBox;
 using System.Text;
-using System.Linq;
 using System.Threading;
-using System.Runtime.CompilerServices;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
-using Button = System.Windows.Controls.Button;
 
 namespace UnionLoader
 {
