@@ -338,8 +338,7 @@ namespace UnionLoader
                     var path = GetPathInFolder(DownloadFolder, file.FP);
                     if (File.Exists(path))
                     {
-                        var FileInfo = new FileInfo(path);
-                        var LWTime = FileInfo.LastWriteTimeUtc;
+                        var LWTime = new FileInfo(path).LastWriteTimeUtc;
                         if (LWTime != file.LMD)
                         {
                             FileToDownload.Add(file);
